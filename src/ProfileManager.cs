@@ -77,7 +77,7 @@ namespace CampusBraillePad
             saveProfile(ds);
         }
 
-        private static void saveProfile(DocumentSettings ds)
+        internal static void saveProfile(DocumentSettings ds)
         {
             using (Stream stream = new FileStream(Path.Combine(Program.ProfilesDir, ds.ProfileName + ".cbp"), FileMode.Create))
             {
